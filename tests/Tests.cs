@@ -66,6 +66,8 @@ public class Tests
     static string Install(string searchPath)
     {
         string rules = Path.Combine(NewFolder(), "firewall.rules");
+        string log = Path.GetTempPath() + "HiTrack_Install.log";
+        File.Delete(log);
         string oldPath = Environment.GetEnvironmentVariable("PATH");
         Environment.SetEnvironmentVariable("FIREWALL_RULES", rules);
         Environment.SetEnvironmentVariable("PATH", searchPath);
@@ -77,7 +79,7 @@ public class Tests
         {
             Environment.SetEnvironmentVariable("PATH", oldPath);
         }
-        Assert.Equal("/opt/App/", File.ReadAllText(Path.GetTempPath() + "HiTrack_Install.log"));
+        Assert.Equal("/opt/App/", File.ReadAllText(log));
         return rules;
     }
 
