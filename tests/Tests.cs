@@ -78,8 +78,8 @@ public class Tests
         finally
         {
             Environment.SetEnvironmentVariable("PATH", oldPath);
+            Assert.Equal("/opt/App/", File.ReadAllText(log));
         }
-        Assert.Equal("/opt/App/", File.ReadAllText(log));
         return rules;
     }
 
@@ -94,8 +94,9 @@ public class Tests
     }
 
     [Fact]
-    public void InstallWithoutNetshStillLogs()
+    public void InstallWithoutNetshStillLogsAndFails()
     {
-        Assert.False(File.Exists(Install(NewFolder())));
+        Exception e = Assert.Throws<TargetInvocationException>(() => Install(NewFolder()));
+        Assert.StartsWith("Adding the firewall rules failed", e.InnerException.Message);
     }
 }

@@ -31,7 +31,7 @@ namespace LaunchAppCustomAction
                 sw.Write(sAppLoc);
             }
 
-            // If one entry throws, the entries after it are skipped.
+            // If one entry throws, the entries after it are skipped and the install fails.
             try
             {
                 string sAppSvcMgrEXE = sAppLoc + "ServiceMgr.exe";
@@ -49,6 +49,7 @@ namespace LaunchAppCustomAction
             }
             catch (Exception oEx)
             {
+                throw new InstallException("Adding the firewall rules failed: " + oEx.Message, oEx);
             }
         }
 

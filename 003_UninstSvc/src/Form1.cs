@@ -107,8 +107,8 @@ namespace UninstSvc
             if(serviceControllerFront.Status == ServiceControllerStatus.Running)
             {
                 serviceControllerFront.Stop();
-                // No timeout is given, so this blocks until the service reports Stopped.
-                serviceControllerFront.WaitForStatus(ServiceControllerStatus.Stopped);
+                // Gives up with a TimeoutException when the service has not stopped in 30 seconds.
+                serviceControllerFront.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
             }
         }
 
@@ -117,7 +117,7 @@ namespace UninstSvc
             if(serviceControllerBack.Status == ServiceControllerStatus.Running)
             {
                 serviceControllerBack.Stop();
-                serviceControllerBack.WaitForStatus(ServiceControllerStatus.Stopped);
+                serviceControllerBack.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
             }
         }
 

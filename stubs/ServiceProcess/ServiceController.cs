@@ -2,6 +2,7 @@
 // first with MONO_PATH=<root>/stubs/bin. Each installed service is a file named after it in the
 // folder that SERVICES names (the temp folder's "services" when unset). Its lines are the
 // service's history, the last one its status.
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -43,8 +44,18 @@ namespace System.ServiceProcess
 
         public void WaitForStatus(ServiceControllerStatus desiredStatus)
         {
+            WaitForStatus(desiredStatus, TimeSpan.MaxValue);
+        }
+
+        public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
             while (Status != desiredStatus)
             {
+                if (watch.Elapsed > timeout)
+                {
+                    throw new TimeoutException("Service " + ServiceName + " did not reach " + desiredStatus + " in time.");
+                }
                 Thread.Sleep(100);
             }
         }

@@ -1,3 +1,4 @@
+using System;
 using System.ServiceProcess;
 using System.Threading;
 
@@ -11,7 +12,7 @@ namespace HiTrack
             if (serviceController.Status == ServiceControllerStatus.Running)
             {
                 serviceController.Stop();
-                serviceController.WaitForStatus(ServiceControllerStatus.Stopped);
+                serviceController.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
             }
             Thread.Sleep(seconds * 1000);
             serviceController.Start();
