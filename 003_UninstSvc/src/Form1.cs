@@ -21,9 +21,7 @@ namespace UninstSvc
 
 			// The service executables are looked up in the folder holding this tool's own
 			// executable, so they must sit beside it.
-			System.Diagnostics.Process process = System.Diagnostics.Process.GetCurrentProcess();
-			System.Diagnostics.ProcessModule module = process.MainModule;
-			installDir = System.IO.Path.GetDirectoryName(module.FileName);
+			installDir = System.IO.Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName);
 		}
 
 		protected override void Dispose(bool disposing)
